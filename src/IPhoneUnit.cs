@@ -1,0 +1,7 @@
+namespace EvbeVan.GGJ2018Game
+{
+    public interface IPhoneUnit
+    {
+        void ControllableFunctions();
+    }
+}

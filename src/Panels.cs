@@ -1,0 +1,9 @@
+namespace EvbeVan.GGJ2018Game
+{
+    public enum Panels
+    {
+        Menu,
+        Gameplay,
+        Finish
+    }
+}

@@ -1,0 +1,8 @@
+namespace EvbeVan.GGJ2018Game
+{
+    public enum PlayerDataState
+    {
+        Save,
+        Load
+    }
+}
