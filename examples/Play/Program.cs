@@ -104,7 +104,7 @@ public static class Program
         status.Add("unit=" + unit);
         PhoneUnitScript selected = gameplay.CurrentPhoneUnits.ElementAtOrDefault(unit);
         status.Add("pos=" + (selected == null ? "-" : Format(selected.transform.position)));
-        status.Add("vel=" + (selected == null ? "-" : Format(Get<Rigidbody2D>(selected, "m_Rigidbody2D").velocity)));
+        status.Add("vel=" + (selected == null ? "-" : Format(selected.GetComponent<Rigidbody2D>().velocity)));
         foreach (TransmissionObject transmission in Object.FindObjectsOfType<TransmissionObject>())
             status.Add(transmission.gameObject.name + "=" + Format(transmission.transform.position) + "/" + (transmission.IsLocked ? "locked" : "open"));
         foreach (BluetoothObject bluetooth in Object.FindObjectsOfType<BluetoothObject>())
@@ -127,6 +127,7 @@ public static class Program
         return string.Join(",", runs);
     }
 
+    /// <summary>The panels: the children but the last, the transition overlay, as PanelsController.ResetPanels takes them.</summary>
     static IEnumerable<Transform> Children(Transform parent) { return Enumerable.Range(0, parent.childCount - 1).Select(parent.GetChild); }
 
     static string Format(Vector2 v) { return v.x.ToString("0.00") + "," + v.y.ToString("0.00"); }
