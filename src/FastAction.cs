@@ -30,8 +30,11 @@ namespace TMPro
 
         public void Call()
         {
-            for (LinkedListNode<Action> curr = delegates.First; curr != null; curr = curr.Next)
+            for (LinkedListNode<Action> curr = delegates.First, next; curr != null; curr = next)
+            {
+                next = curr.Next;
                 curr.Value();
+            }
         }
     }
 
@@ -62,8 +65,11 @@ namespace TMPro
 
         public void Call(A a)
         {
-            for (LinkedListNode<Action<A>> curr = delegates.First; curr != null; curr = curr.Next)
+            for (LinkedListNode<Action<A>> curr = delegates.First, next; curr != null; curr = next)
+            {
+                next = curr.Next;
                 curr.Value(a);
+            }
         }
     }
 
@@ -94,8 +100,11 @@ namespace TMPro
 
         public void Call(A a, B b)
         {
-            for (LinkedListNode<Action<A, B>> curr = delegates.First; curr != null; curr = curr.Next)
+            for (LinkedListNode<Action<A, B>> curr = delegates.First, next; curr != null; curr = next)
+            {
+                next = curr.Next;
                 curr.Value(a, b);
+            }
         }
     }
 }

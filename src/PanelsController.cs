@@ -28,6 +28,7 @@ namespace EvbeVan.GGJ2018Game
             }
 
             m_Panels[0].SetActive(true);
+            m_CurrentPanel = Panels.Menu;
         }
 
         public void ChangePanel(Panels _WhichPanel)

@@ -261,6 +261,10 @@ public class GameTests
         Assert.Equal((2, 1, 1), (level1.GetItemsForEndLength, level1.Satellites.Count, level1.BluetoothObjects.Length));
         Transform panels = GenericSingleton<PanelsController>.instance.transform;
         Assert.Equal(new[] { true, false, false, true }, Enumerable.Range(0, 4).Select(a => panels.GetChild(a).gameObject.activeSelf));
+        GenericSingleton<PanelsController>.instance.ChangePanel(Panels.Gameplay);
+        GenericSingleton<PanelsController>.instance.ResetPanels();
+        GenericSingleton<PanelsController>.instance.ChangePanel(Panels.Finish);
+        Assert.Equal(new[] { false, false, true, true }, Enumerable.Range(0, 4).Select(a => panels.GetChild(a).gameObject.activeSelf));
     }
 
     [Fact]
@@ -321,6 +325,25 @@ public class GameTests
         two.Remove(pair);
         two.Call(5, 6);
         Assert.Equal(new[] { "a", "c", "y1", "x1", "x2", "p34" }, calls);
+        calls.Clear();
+        Action once = null;
+        once = () => { calls.Add("once"); none.Remove(once); };
+        none = new FastAction();
+        none.Add(once);
+        none.Add(c);
+        none.Call();
+        none.Call();
+        Action<int> onceOne = null;
+        onceOne = n => { calls.Add("once" + n); one.Remove(onceOne); };
+        one.Add(onceOne);
+        one.Add(one2);
+        one.Call(7);
+        Action<int, int> oncePair = null;
+        oncePair = (x, y) => { calls.Add("once" + x + y); two.Remove(oncePair); };
+        two.Add(oncePair);
+        two.Add(pair);
+        two.Call(8, 9);
+        Assert.Equal(new[] { "once", "c", "c", "x7", "once7", "y7", "once89", "p89" }, calls);
     }
 
     [Fact]
