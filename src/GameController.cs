@@ -50,19 +50,19 @@ namespace EvbeVan.GGJ2018Game
 
         public void PlayerDataManipulation(PlayerDataState _WhichState)
         {
-            string l_JsonString = "PlayerData";
-            bool l_HasKey = PlayerPrefs.HasKey(l_JsonString);
+            string l_PlayerDataKey = "PlayerData";
+            bool l_HasKey = PlayerPrefs.HasKey(l_PlayerDataKey);
 
             switch (_WhichState)
             {
                 case PlayerDataState.Save:
                     string l_parsedDataJson = JsonMapper.ToJson(m_PlayerData).ToString();
-                    PlayerPrefs.SetString(l_JsonString, l_parsedDataJson);
+                    PlayerPrefs.SetString(l_PlayerDataKey, l_parsedDataJson);
                     break;
                 case PlayerDataState.Load:
                     if (l_HasKey)
                     {
-                        m_PlayerData = JsonMapper.ToObject<PlayerData>(PlayerPrefs.GetString(l_JsonString));
+                        m_PlayerData = JsonMapper.ToObject<PlayerData>(PlayerPrefs.GetString(l_PlayerDataKey));
                     }
                     break;
             }
